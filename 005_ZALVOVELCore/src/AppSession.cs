@@ -85,7 +85,7 @@ namespace ZALVOVEL.Core
                 dynamic pVal = requestInfo.GetType().GetProperty(pi.Name).GetValue(requestInfo, null);
                 if (pVal == null || String.IsNullOrEmpty(pVal.ToString()))
                 {
-                    AppHelper.SetProperty(requestInfo, pi.Name, defaults.GetPropertyValue(pi.Name));
+                    AppHelper.SetProperty(requestInfo, pi.Name, (string)defaults.GetPropertyValue(pi.Name));
                 }
             }
 

@@ -15,6 +15,8 @@ using CaldeLor.Core.Persistence.SchemaTool.NHibernateTool;
 
 namespace CaldeLor.Core.Persistence.NHibernatePersistence
 {
+    using Configuration = NHibernate.Cfg.Configuration;
+
     /// <summary>
     /// Owns the process-wide NHibernate configuration and session factory and tracks units of work
     /// per instance; every field but the lock and Id is static, so all instances share one factory.

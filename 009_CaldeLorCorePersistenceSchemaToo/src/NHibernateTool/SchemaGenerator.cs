@@ -4,6 +4,8 @@ using CaldeLor.Core.Persistence.Generators.HighLow;
 
 namespace CaldeLor.Core.Persistence.SchemaTool.NHibernateTool
 {
+    using Configuration = NHibernate.Cfg.Configuration;
+
     public class SchemaGenerator : ISchemaGenerator
     {
         private readonly Configuration configuration;
