@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CaldeLor.Core.Persistence.Configuration;
+using CaldeLor.Core.Persistence.Configuration.NHibernateConfigurations;
 using CaldeLor.Core.Persistence.Configuration.NHibernateConfigurations.Configurations;
 using CaldeLor.Core.Persistence.NHibernatePersistence;
 using NHibernate.Mapping.ByCode;
@@ -42,7 +44,6 @@ namespace ZALVOVEL.Tests
         public static NHibernateRepository Repository { get { return repository.Value; } }
     }
 
-    [Collection("persistence")]
     public class PersistenceTests
     {
         private readonly NHibernateRepository repository = TestRepository.Repository;
@@ -59,6 +60,40 @@ namespace ZALVOVEL.Tests
             Assert.NotSame(saved, read);
             Assert.Equal("first", read.Name);
             Assert.Contains(repository.Query<Widget>().ToList(), w => w.Id == saved.Id);
+            repository.EndUnitOfWork();
+        }
+
+        [Fact]
+        public void RepositoryMembersWorkInsideUnitsOfWork()
+        {
+            repository.BeginUnitOfWork();
+            var saved = repository.SaveMany(new[] { new Widget { Name = "a" }, new Widget { Name = "b" }, new Widget { Name = "c" } }).ToList();
+            repository.ForceCommit();
+            var merged = repository.Save(new Widget { Id = saved[0].Id, Name = "a2" }, true);
+            Assert.Same(saved[0], merged);
+            repository.EndUnitOfWork();
+
+            repository.BeginUnitOfWork();
+            var ids = saved.Select(w => w.Id).ToList();
+            Assert.Equal(new[] { "a2", "b", "c" }, repository.GetMany<Widget>(ids).Select(w => w.Name));
+            Assert.Equal("b", repository.Get<Widget>(ids[1], true).Name);
+            Assert.True(repository.FindAll(typeof(Widget)).Count >= 3);
+            var evicted = repository.Get<Widget>(ids[2]);
+            repository.Evict(evicted);
+            evicted.Name = "not saved";
+            repository.Delete(repository.Get<Widget>(ids[0]));
+            Assert.Equal(ids[1], repository.Delete<Widget>(ids[1]));
+            repository.EndUnitOfWork();
+
+            repository.BeginUnitOfWork();
+            Assert.Null(repository.Get<Widget>(ids[0]));
+            Assert.Null(repository.Get<Widget>(ids[1]));
+            Assert.Equal("c", repository.Get<Widget>(ids[2]).Name);
+            repository.DeleteMany<Widget>(new[] { ids[2] });
+            repository.EndUnitOfWork();
+
+            repository.BeginUnitOfWork();
+            Assert.Empty(repository.Query<Widget>().Where(w => ids.Contains(w.Id)).ToList());
             repository.EndUnitOfWork();
         }
 
@@ -88,6 +123,44 @@ namespace ZALVOVEL.Tests
             Assert.ThrowsAny<Exception>(() => repository.Query<Widget>().ToList());
             repository.EndUnitOfWork();
             repository.RegenerateSchema();
+        }
+    }
+
+    public class ConfigurationTests
+    {
+        private class PartialConfiguration : IRepositoryConfiguration
+        {
+            public string ConnectionString { get { return "x"; } }
+            public IDictionary<string, string> Properties { get; set; }
+        }
+
+        [Fact]
+        public void ConfigurationsBecomeNHibernateConfigurations()
+        {
+            var sqlite = NHibernateConfigurationBuilder.GetNHibernateConfiguration(TestRepository.Configuration);
+            Assert.Equal("NHibernate.Dialect.SQLiteDialect", sqlite.Properties["dialect"]);
+            Assert.Equal("thread_static", sqlite.Properties["current_session_context_class"]);
+            Assert.Equal(TestRepository.Configuration.ConnectionString, sqlite.Properties["connection.connection_string"]);
+
+            var sqlServer = NHibernateConfigurationBuilder.GetNHibernateConfiguration(new SqlServer2008Configuration(
+                "Server=.", SessionContext.Web, true, new[] { "A" }, new Dictionary<string, string> { { "dialect", "other" }, { "extra", "1" } }));
+            Assert.Equal("NHibernate.Dialect.MsSql2008Dialect", sqlServer.Properties["dialect"]);
+            Assert.Equal("web", sqlServer.Properties["current_session_context_class"]);
+            Assert.Equal("1", sqlServer.Properties["extra"]);
+            Assert.Equal("A", sqlServer.Properties["MappingTypeNames"]);
+        }
+
+        [Fact]
+        public void MissingSettingsAndUnknownSessionContextAreRefused()
+        {
+            Assert.Throws<InvalidOperationException>(() => new SQLiteConfiguration("", SessionContext.Call, false, new string[0]));
+            Assert.Throws<ArgumentNullException>(() => NHibernateConfigurationBuilder.GetNHibernateConfiguration(null));
+            var settings = new Dictionary<string, string>(TestRepository.Configuration.Properties);
+            settings.Remove("dialect");
+            Assert.Throws<InvalidOperationException>(() => NHibernateConfigurationBuilder.GetNHibernateConfiguration(new PartialConfiguration { Properties = settings }));
+            settings = new Dictionary<string, string>(TestRepository.Configuration.Properties);
+            settings["current_session_context_class"] = "thread_static";
+            Assert.Throws<ArgumentException>(() => NHibernateConfigurationBuilder.GetNHibernateConfiguration(new PartialConfiguration { Properties = settings }));
         }
     }
 }

@@ -93,14 +93,15 @@ namespace CaldeLor.Core.Mapping.DTO.Model
                     }
                 };
 
-                // Only one side is shifted, and the shift is by 180 degrees rather than 360.
+                // A side past the date line is wrapped by a full circle, so MinPoint.Longitude then
+                // exceeds MaxPoint.Longitude, which the indexers read as a box across the date line.
                 if (bounds.MinPoint.Longitude < -DegreesInHalfCircle)
                 {
-                    bounds.MinPoint.Longitude += DegreesInHalfCircle;
+                    bounds.MinPoint.Longitude += 2 * DegreesInHalfCircle;
                 }
                 else if (bounds.MaxPoint.Longitude > DegreesInHalfCircle)
                 {
-                    bounds.MaxPoint.Longitude -= DegreesInHalfCircle;
+                    bounds.MaxPoint.Longitude -= 2 * DegreesInHalfCircle;
                 }
 
                 return bounds;
