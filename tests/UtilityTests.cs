@@ -133,30 +133,34 @@ namespace ZALVOVEL.Tests
             Assert.Contains(GlobalConfiguration.Configuration.MessageHandlers.OfType<CorsMessageHandler>(), h => h.Configuration == RecordingCorsInitializer.WebApi);
         }
 
-        private static void NewRequest()
-        {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-        }
-
         [Fact]
         public void PerRequestLifetimeKeepsOneInstancePerRequest()
         {
             var container = new UnityContainer();
             container.RegisterType<IBrowserBO, BrowserBO>(new PerRequestLifetimeManager());
-            try
+            var resolved = new IBrowserBO[6];
+            // Mono's web configuration reads differently once a request context has existed in this
+            // domain, so the settings the other tests use are read before that.
+            Assert.NotNull(System.Web.Configuration.WebConfigurationManager.ConnectionStrings["ZALVOVEL"]);
+            var thread = new System.Threading.Thread(() =>
             {
-                NewRequest();
-                var first = container.Resolve<IBrowserBO>();
-                Assert.Same(first, container.Resolve<IBrowserBO>());
-                NewRequest();
-                Assert.NotSame(first, container.Resolve<IBrowserBO>());
+                for (int request = 0; request < 2; request++)
+                {
+                    HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+                    resolved[request * 2] = container.Resolve<IBrowserBO>();
+                    resolved[request * 2 + 1] = container.Resolve<IBrowserBO>();
+                }
                 HttpContext.Current = null;
-                Assert.NotSame(container.Resolve<IBrowserBO>(), container.Resolve<IBrowserBO>());
-            }
-            finally
-            {
-                HttpContext.Current = null;
-            }
+                resolved[4] = container.Resolve<IBrowserBO>();
+                resolved[5] = container.Resolve<IBrowserBO>();
+            });
+            thread.Start();
+            thread.Join();
+
+            Assert.Same(resolved[0], resolved[1]);
+            Assert.Same(resolved[2], resolved[3]);
+            Assert.NotSame(resolved[0], resolved[2]);
+            Assert.NotSame(resolved[4], resolved[5]);
         }
 
         [Theory]
