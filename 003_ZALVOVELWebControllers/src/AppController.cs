@@ -11,7 +11,6 @@ using ZALVOVEL.Models;
 using ZALVOVEL.DAL.Contracts;
 using AppSession = ZALVOVEL.Core.AppSession;
 using ZALVOVEL.Web.Utilities.Filters.Action;
-using ZALVOVEL.Models.Reflection;
  
 namespace ZALVOVEL.Web.Controllers
 {

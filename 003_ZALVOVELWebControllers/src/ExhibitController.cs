@@ -11,7 +11,6 @@ using ZALVOVEL.DAL.Contracts;
 using ZALVOVEL.Core;
 using ZALVOVEL.Core.Helpers;
 using ZALVOVEL.Models;
-using ZALVOVEL.Models.Reflection;
 using ZALVOVEL.Web.Utilities.Filters.Result;
 
 namespace ZALVOVEL.Web.Controllers
