@@ -43,6 +43,10 @@ namespace ZALVOVEL.Tests
         }
     }
 
+    /// <summary>
+    /// Run apart from the other tests (test.sh): once a request context has existed in a domain, Mono's
+    /// web configuration no longer reads the test assembly's settings.
+    /// </summary>
     public class UtilityTests
     {
         [Fact]
@@ -138,29 +142,20 @@ namespace ZALVOVEL.Tests
         {
             var container = new UnityContainer();
             container.RegisterType<IBrowserBO, BrowserBO>(new PerRequestLifetimeManager());
-            var resolved = new IBrowserBO[6];
-            // Mono's web configuration reads differently once a request context has existed in this
-            // domain, so the settings the other tests use are read before that.
-            Assert.NotNull(System.Web.Configuration.WebConfigurationManager.ConnectionStrings["ZALVOVEL"]);
-            var thread = new System.Threading.Thread(() =>
+            try
             {
-                for (int request = 0; request < 2; request++)
-                {
-                    HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-                    resolved[request * 2] = container.Resolve<IBrowserBO>();
-                    resolved[request * 2 + 1] = container.Resolve<IBrowserBO>();
-                }
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+                var first = container.Resolve<IBrowserBO>();
+                Assert.Same(first, container.Resolve<IBrowserBO>());
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+                Assert.NotSame(first, container.Resolve<IBrowserBO>());
                 HttpContext.Current = null;
-                resolved[4] = container.Resolve<IBrowserBO>();
-                resolved[5] = container.Resolve<IBrowserBO>();
-            });
-            thread.Start();
-            thread.Join();
-
-            Assert.Same(resolved[0], resolved[1]);
-            Assert.Same(resolved[2], resolved[3]);
-            Assert.NotSame(resolved[0], resolved[2]);
-            Assert.NotSame(resolved[4], resolved[5]);
+                Assert.NotSame(container.Resolve<IBrowserBO>(), container.Resolve<IBrowserBO>());
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
         }
 
         [Theory]

@@ -1,0 +1,1 @@
+<%@ Application Inherits="ZALVOVEL.Web.MvcApplication" Language="C#" %>
