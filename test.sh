@@ -7,7 +7,7 @@ dotnet build ZALVOVEL.slnx -nologo -v q || { echo "0 passed, 1 failed"; exit 1; 
 NO_BUILD=1 ./run-site.sh > tests/site.log 2>&1 &
 site=$!
 trap 'kill $site 2>/dev/null; wait $site 2>/dev/null' EXIT
-for _ in $(seq 90); do curl -s -o /dev/null -m 60 http://127.0.0.1:18080/Error && break; sleep 2; done
+for _ in $(seq 90); do curl -sf -o /dev/null -m 60 http://127.0.0.1:18080/Error && break; sleep 2; done
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472)
 log=$PWD/tests/last-run.log
 cd tests/bin/Debug/net48

@@ -93,8 +93,7 @@ namespace CaldeLor.Core.Mapping.DTO.Model
                     }
                 };
 
-                // A side past the date line is wrapped by a full circle, so MinPoint.Longitude then
-                // exceeds MaxPoint.Longitude, which the indexers read as a box across the date line.
+                // A side past the date line is wrapped by a full circle, back into -180..180.
                 if (bounds.MinPoint.Longitude < -DegreesInHalfCircle)
                 {
                     bounds.MinPoint.Longitude += 2 * DegreesInHalfCircle;
