@@ -52,7 +52,7 @@ namespace SqlServerStandIn
                             case 0x10: response.LoginAck(); break;
                             case 0x01: Run(database, response, ParseBatch(message), false); break;
                             case 0x03: Run(database, response, ParseRpc(message), true); break;
-                            default: response.Done(0xFD, 0x0020 * (type == 0x06 ? 1 : 0), 0); break;
+                            default: response.Done(0xFD, type == 0x06 ? 0x0020 : 0, 0); break;
                         }
                         Send(stream, response.ToArray());
                     }
@@ -192,8 +192,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// Reads one parameter's TYPE_INFO and value: integers, bits, floats and character or
-        /// binary strings, as SqlClient sends them.
+        /// Reads one parameter's TYPE_INFO and value: the integers, bits and strings that the
+        /// callers pass, as SqlClient sends them.
         /// </summary>
         private static object ReadValue(BinaryReader reader)
         {
@@ -202,23 +202,19 @@ namespace SqlServerStandIn
             {
                 case 0x26: // INTN
                 case 0x68: // BITN
-                case 0x6D: // FLTN
                 {
                     reader.ReadByte();
                     int length = reader.ReadByte();
                     if (length == 0) return null;
                     byte[] data = reader.ReadBytes(length);
-                    if (type == 0x6D) return length == 4 ? BitConverter.ToSingle(data, 0) : BitConverter.ToDouble(data, 0);
                     long value = 0;
                     for (int i = length - 1; i >= 0; i--) value = (value << 8) | data[i];
                     return length == 4 ? (int)value : length == 2 ? (short)value : value;
                 }
                 case 0xE7: // NVARCHAR
-                case 0xA7: // VARCHAR
-                case 0xA5: // VARBINARY
                 {
                     int maxLength = reader.ReadUInt16();
-                    if (type != 0xA5) reader.ReadBytes(5);
+                    reader.ReadBytes(5);
                     byte[] data;
                     if (maxLength == 0xFFFF)
                     {
@@ -233,7 +229,7 @@ namespace SqlServerStandIn
                         if (length == 0xFFFF) return null;
                         data = reader.ReadBytes(length);
                     }
-                    return type == 0xE7 ? Encoding.Unicode.GetString(data) : type == 0xA7 ? Encoding.UTF8.GetString(data) : (object)data;
+                    return Encoding.Unicode.GetString(data);
                 }
                 default:
                     throw new NotSupportedException("Parameter type 0x" + type.ToString("X2") + " is not supported by the stand-in.");

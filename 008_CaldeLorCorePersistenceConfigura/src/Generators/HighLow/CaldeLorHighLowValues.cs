@@ -36,7 +36,7 @@ namespace CaldeLor.Core.Persistence.Generators.HighLow
         private static int GetConfiguredValue(IRepositoryConfiguration repositoryConfiguration, string key, int defaultValue)
         {
             string value;
-            return repositoryConfiguration != null && repositoryConfiguration.Properties.TryGetValue(key, out value)
+            return repositoryConfiguration.Properties.TryGetValue(key, out value)
                 ? int.Parse(value, CultureInfo.InvariantCulture)
                 : defaultValue;
         }
