@@ -36,5 +36,5 @@ nginx -c "$run/nginx.conf" &
 pids="$pids $!"
 trap 'kill $pids 2>/dev/null' EXIT
 trap 'exit 0' INT TERM
-echo "ZALVOVEL: http://127.0.0.1:$port/ (logs in $run)"
+echo "ZALVOVEL: http://127.0.0.1:$port/Exhibit/Obretec (logs in $run)"
 wait

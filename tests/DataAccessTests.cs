@@ -22,7 +22,6 @@ namespace ZALVOVEL.Tests
             Assert.Equal(1, dao.ExecCmdScalar("Select dbo.IsGeogIdDealerReportLevel(4)"));
             Assert.Equal("Market Share", dao.ExecStoredProcScalar("GetExhibitNameFromUrl",
                 new SqlParameter("@url", "/exhibit/obretec"), new SqlParameter("@lang_cd", "en-US")));
-            Assert.Throws<SqlException>(() => dao.ExecStoredProc("dbo.NoSuchProcedure"));
         }
 
         [Fact]

@@ -168,6 +168,9 @@ namespace ZALVOVEL.Tests
             Assert.Equal(new[] { 10.0, 20, 30, 40 }, equal.Select(i => i.MinValue));
             Assert.Equal(new[] { 20.0, 30, 40, 50 }, equal.Select(i => i.MaxValue));
             Assert.Single(new EqualInterval().CreateDataIntervals(Values(3, 3), 5));
+            var tenths = new EqualInterval().CreateDataIntervals(Values(0, 1), 10);
+            Assert.Equal(10, tenths.Count);
+            Assert.Equal(1.0, tenths.Last().MaxValue);
 
             var observed = new EqualObservation().CreateDataIntervals(Values(7, 1, 2, 2, 3, 4, 5, 6), 3).ToList();
             Assert.Equal(new[] { 1.0, 3, 5 }, observed.Select(i => i.MinValue));

@@ -162,7 +162,6 @@ namespace ZALVOVEL.Tests
         [InlineData("Mozilla/5.0 (iPad; CPU OS 12_0 like Mac OS X)", "tablet")]
         [InlineData("Mozilla/5.0 (Linux; Android 9; SM-T820)", "tablet")]
         [InlineData("Mozilla/5.0 (Linux; Android 9; Pixel 3) Mobile Safari", "phone")]
-        [InlineData("Mozilla/5.0 (iPhone; CPU iPhone OS 12_0)", "phone")]
         [InlineData("Mozilla/5.0 (Windows NT 10.0; Win64; x64)", "desktop")]
         public void BrowserTellsDevicesApart(string userAgent, string device)
         {

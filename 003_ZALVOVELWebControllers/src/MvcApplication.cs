@@ -18,7 +18,7 @@ namespace ZALVOVEL.Web
         protected void Application_Start()
         {
             RouteTable.Routes.MapRoute("Error", "Error", new { controller = "Error", action = "Index" });
-            RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}", new { controller = "Exhibit", action = "Obretec", id = UrlParameter.Optional });
+            RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}", new { id = UrlParameter.Optional });
 
             IUnityContainer container = DependencyInjectionContainerFactory.GetContainer();
             DependencyResolver.SetResolver(

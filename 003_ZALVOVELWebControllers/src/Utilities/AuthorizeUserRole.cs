@@ -17,11 +17,6 @@ namespace ZALVOVEL.Web.Utilities
         protected override bool AuthorizeCore(HttpContextBase httpContext)
         {
             AppSession appSession = httpContext.Session["AppSession"] as AppSession;
-            if (appSession == null || appSession.RequestHeaders == null || appSession.RequestHeaders.UserProfileGroups == null)
-            {
-                return false;
-            }
-
             return appSession.RequestHeaders.UserProfileGroups.Split('|')
                 .Select(group => group.Trim().Split(',')[0])
                 .Any(commonName => commonName.Equals("cn=" + RoleName, StringComparison.OrdinalIgnoreCase));

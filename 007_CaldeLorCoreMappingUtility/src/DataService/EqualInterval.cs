@@ -55,14 +55,16 @@ namespace CaldeLor.Core.Mapping.Utility.DataService
             double interval = (maxValue - minValue) / numberOfIntervals;
 
             // The do-while always emits at least one band, so when every value is equal the width
-            // is 0 and one band from min to min is returned.
+            // is 0 and one band from min to min is returned. Bands are counted and the last ends at
+            // the largest value, since widths added up may fall short of it.
+            int bands = 0;
             do
             {
-                DataIntervalDTO dataInterval = new DataIntervalDTO { MinValue = minValue, MaxValue = minValue + interval };
+                DataIntervalDTO dataInterval = new DataIntervalDTO { MinValue = minValue, MaxValue = ++bands == numberOfIntervals ? maxValue : minValue + interval };
                 results.Add(dataInterval);
                 minValue += interval;
             } 
-            while (minValue < maxValue);
+            while (minValue < maxValue && bands < numberOfIntervals);
 
             return results;
         }

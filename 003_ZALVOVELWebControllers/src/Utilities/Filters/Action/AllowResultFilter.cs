@@ -16,8 +16,7 @@ namespace ZALVOVEL.Web.Utilities.Filters.Action
         public override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             ViewContext page = filterContext.ParentActionViewContext;
-            if (page == null
-                || !IsMatch(page.RouteData.GetRequiredString("controller"), ControllerRegEx)
+            if (!IsMatch(page.RouteData.GetRequiredString("controller"), ControllerRegEx)
                 || !IsMatch(page.RouteData.GetRequiredString("action"), ActionRegEx))
             {
                 filterContext.Result = new EmptyResult();

@@ -13,12 +13,7 @@ namespace ZALVOVEL.Web.Utilities.Filters.Action
         public override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             AppSession appSession = filterContext.HttpContext.Session["AppSession"] as AppSession;
-            if (appSession == null)
-            {
-                return;
-            }
-
-            string language = appSession.RequestHeaders == null ? null : appSession.RequestHeaders.UserProfileLanguage;
+            string language = appSession.RequestHeaders.UserProfileLanguage;
             appSession.RequestHeaders = appSession.GetRequestHeaders(HttpContext.Current.Request);
             if (appSession.RequestHeaders.UserProfileLanguage != language)
             {

@@ -13,7 +13,7 @@ namespace ZALVOVEL.Web.Utilities.Filters.Result
         public override void OnResultExecuted(ResultExecutedContext filterContext)
         {
             AppSession appSession = filterContext.HttpContext.Session["AppSession"] as AppSession;
-            if (filterContext.IsChildAction || appSession == null)
+            if (filterContext.IsChildAction)
             {
                 return;
             }
