@@ -145,6 +145,8 @@ namespace ZALVOVEL.Tests
 
             Assert.Equal(128, PointToXYHelper.LongitudeToXForArc(0, 0));
             Assert.Equal(128, PointToXYHelper.LatitudeToYForArc(0, 0));
+            Assert.Equal(0, PointToXYHelper.LatitudeToYForArc(90, 0));
+            Assert.Equal(256, PointToXYHelper.LatitudeToYForArc(-90, 0));
             Assert.Equal(512, PointToXYHelper.LongitudeToXForArc(180, 1));
             Assert.Throws<ArgumentException>(() => PointToXYHelper.LatitudeToYForArc(91, 0));
             Assert.Throws<ArgumentException>(() => algorithm.Cluster(dots, -1));
@@ -188,13 +190,16 @@ namespace ZALVOVEL.Tests
             Assert.Equal(Point(-2, -4), fromPoints.MinPoint);
             Assert.Equal(Point(5, 8), fromPoints.MaxPoint);
 
+            var first = new BoundsDTO { MinPoint = Point(0, 0), MaxPoint = Point(1, 1) };
             var fromBounds = BoundsCalculator.CalculateBounds(new List<BoundsDTO>
             {
-                new BoundsDTO { MinPoint = Point(0, 0), MaxPoint = Point(1, 1) },
+                first,
                 new BoundsDTO { MinPoint = Point(-1, 2), MaxPoint = Point(0, 3) }
             });
             Assert.Equal(Point(-1, 0), fromBounds.MinPoint);
             Assert.Equal(Point(1, 3), fromBounds.MaxPoint);
+            Assert.Equal(Point(0, 0), first.MinPoint);
+            Assert.Equal(Point(1, 1), first.MaxPoint);
             Assert.Throws<ArgumentException>(() => BoundsCalculator.CalculateBounds(new List<BoundsDTO> { new BoundsDTO { MinPoint = Point(91, 0) } }));
             Assert.Throws<ArgumentException>(() => BoundsCalculator.CalculateBounds((ICollection<PointDTO>)null));
         }

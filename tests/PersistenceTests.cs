@@ -61,6 +61,16 @@ namespace ZALVOVEL.Tests
             Assert.Equal("first", read.Name);
             Assert.Contains(repository.Query<Widget>().ToList(), w => w.Id == saved.Id);
             repository.EndUnitOfWork();
+
+            // A unit begun inside another joins its session, whose work the first end commits.
+            repository.BeginUnitOfWork();
+            var outer = repository.Save(new Widget { Name = "outer" });
+            repository.BeginUnitOfWork();
+            repository.EndUnitOfWork();
+            Assert.Throws<InvalidOperationException>(() => repository.EndUnitOfWork());
+            repository.BeginUnitOfWork();
+            Assert.Equal("outer", repository.Get<Widget>(outer.Id).Name);
+            repository.EndUnitOfWork();
         }
 
         [Fact]
@@ -98,10 +108,15 @@ namespace ZALVOVEL.Tests
         }
 
         [Fact]
-        public void SessionOutsideAUnitOfWorkIsRefused()
+        public void SessionOutsideAUnitOfWorkIsRefusedAndASecondDisposeIsHarmless()
         {
             Assert.Throws<InvalidOperationException>(() => repository.Get<Widget>(1));
             Assert.Throws<InvalidOperationException>(() => repository.EndUnitOfWork());
+
+            var other = new NHibernateRepository(TestRepository.Configuration);
+            other.Dispose();
+            other.Dispose();
+            new NHibernateRepository(TestRepository.Configuration);
         }
 
         [Fact]

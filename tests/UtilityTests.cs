@@ -4,6 +4,8 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Controllers;
@@ -32,6 +34,14 @@ namespace ZALVOVEL.Tests
         {
             Mvc = mvcConfiguration;
             WebApi = webApiConfiguration;
+        }
+    }
+
+    public class FailingHandler : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            return Task.FromException<HttpResponseMessage>(new HttpRequestException("unreachable"));
         }
     }
 
@@ -102,6 +112,14 @@ namespace ZALVOVEL.Tests
                     Assert.Equal(3, ProtobufHelper.Deserialize<DotDTO>(body).Density);
                 }
             }
+
+            // A failing inner handler or body fails with its own exception.
+            var failing = new HttpMessageInvoker(new EncodingDelegateHandler { InnerHandler = new FailingHandler() });
+            var error = Assert.Throws<AggregateException>(() => failing.SendAsync(new HttpRequestMessage(), CancellationToken.None).Result);
+            Assert.IsType<HttpRequestException>(error.InnerException);
+            var corrupt = new StreamContent(new GZipStream(new MemoryStream(new byte[] { 1, 2, 3, 4 }), CompressionMode.Decompress));
+            error = Assert.Throws<AggregateException>(() => new CompressedContent(corrupt, new[] { "gzip" }).CopyToAsync(new MemoryStream()).Wait());
+            Assert.IsType<HttpRequestException>(error.InnerException);
         }
 
         [Fact]
@@ -110,6 +128,18 @@ namespace ZALVOVEL.Tests
             var container = DependencyInjectionContainerFactory.GetContainer();
             Assert.Same(container, DependencyInjectionContainerFactory.GetContainer());
             Assert.IsType<BrowserBO>(container.Resolve<IBrowserBO>());
+
+            // In fresh domains: a setup before the first read, and a broken section that fails every read.
+            AppDomain.CreateDomain("setup first", null, AppDomain.CurrentDomain.SetupInformation)
+                .DoCallBack(() => UnityDependencyInjectionContainer.SetupFromConfigFile("Unity", "CaldeLorContainer"));
+            var broken = AppDomain.CurrentDomain.SetupInformation;
+            broken.ConfigurationFile = Path.Combine(Path.GetTempPath(), "zalvovel-broken-unity.config");
+            File.WriteAllText(broken.ConfigurationFile, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("Web.BrowserBO,", "Web.NoSuchType,"));
+            AppDomain.CreateDomain("broken", null, broken).DoCallBack(() =>
+            {
+                Assert.Throws<InvalidOperationException>(() => UnityDependencyInjectionContainer.Container);
+                Assert.Throws<InvalidOperationException>(() => UnityDependencyInjectionContainer.Container);
+            });
         }
 
         [Fact]
@@ -121,6 +151,11 @@ namespace ZALVOVEL.Tests
             new HandleMvcPersistenceAttribute().OnActionExecuting(new System.Web.Mvc.ActionExecutingContext());
             repository.Save(new Widget { Name = "mvc" });
             new HandleMvcPersistenceAttribute().OnResultExecuted(new System.Web.Mvc.ResultExecutedContext());
+            Assert.Throws<InvalidOperationException>(() => repository.Query<Widget>());
+
+            // An action that throws executes no result.
+            new HandleMvcPersistenceAttribute().OnActionExecuting(new System.Web.Mvc.ActionExecutingContext());
+            new HandleMvcPersistenceAttribute().OnActionExecuted(new System.Web.Mvc.ActionExecutedContext { Exception = new InvalidOperationException() });
             Assert.Throws<InvalidOperationException>(() => repository.Query<Widget>());
 
             new HandleWebApiPersistenceAttribute().OnActionExecuting(new HttpActionContext());

@@ -37,14 +37,12 @@ namespace ZALVOVEL.Web.Controllers
         public ActionResult UploadingImages()
         {
             int filesSuccess = 0;
-            // Only files ending in .png are counted; a file that SaveUploadedFile skips for being
-            // empty or not an image is still counted as a success.
+            // Only files ending in .png that SaveUploadedFile saves are counted.
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 bool isImage = Request.Files[i].FileName.ToLower().EndsWith(".png");
-                if (isImage == true)
+                if (isImage == true && AdminController.SaveUploadedFile(Request.Files[i], "~/Content/themes/apps/ZALVOVEL/images/brand_logos"))
                 {
-                    AdminController.SaveUploadedFile(Request.Files[i], "~/Content/themes/apps/ZALVOVEL/images/brand_logos");
                     filesSuccess++;
                 }
             }
@@ -53,9 +51,9 @@ namespace ZALVOVEL.Web.Controllers
 
         /// <summary>
         /// Saves under the original file name, so an upload with the same name overwrites the
-        /// existing logo.
+        /// existing logo. Returns false for an empty or non-image file, which is not saved.
         /// </summary>
-        public static void SaveUploadedFile(HttpPostedFileBase fileBase, string fileSaveLocation)
+        public static bool SaveUploadedFile(HttpPostedFileBase fileBase, string fileSaveLocation)
         {
             var saveLocation = HostingEnvironment.MapPath(fileSaveLocation);
             // if the uploaded file has a content size, we know the file is not empty
@@ -68,8 +66,10 @@ namespace ZALVOVEL.Web.Controllers
                     fileName = Path.GetFileName(fileBase.FileName);
                     var path = Path.Combine(saveLocation + "\\" + fileName);
                     fileBase.SaveAs(path);
+                    return true;
                 }
             }
+            return false;
         }
         
         [AuthorizeUserRole(RoleName = "User Management_Administrator")]

@@ -31,10 +31,9 @@ namespace ZALVOVEL.Web.Controllers
                 userLanguage = string.Empty;
             }
 
-           if (string.IsNullOrEmpty(userLanguage))
+           // Without an Accept-Language header UserLanguages is null and the default culture is used.
+           if (string.IsNullOrEmpty(userLanguage) && Request.UserLanguages != null)
            {
-                // Throws if the browser sends no Accept-Language header, since UserLanguages is
-                // then null.
                 userLanguage = Request.UserLanguages[0];
            }
 

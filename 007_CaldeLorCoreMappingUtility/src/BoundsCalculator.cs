@@ -22,10 +22,9 @@ namespace CaldeLor.Core.Mapping.Utility
                 throw new ArgumentException("Parameter cannot be null", "boundsCollection");
             }
 
-            // The first element is used as the starting box rather than a copy of it, so its
-            // MinPoint and MaxPoint are widened in place and that same object is returned. An
-            // empty collection yields a new default BoundsDTO.
-            BoundsDTO cumulativeBounds = boundsCollection.Count > 0 ? boundsCollection.ElementAt(0) : new BoundsDTO();
+            // A copy of the first element is the starting box, so the caller's boxes are never
+            // widened. An empty collection yields a new default BoundsDTO.
+            BoundsDTO cumulativeBounds = boundsCollection.Count > 0 ? boundsCollection.ElementAt(0)?.Clone() as BoundsDTO : new BoundsDTO();
             foreach (BoundsDTO bounds in boundsCollection)
             {
                 // Each box is validated before its corners are read, including the first, which is

@@ -16,20 +16,37 @@ namespace CaldeLor.Core.Utility.DependencyInjection
         private const string ContainerName = "CaldeLorContainer";
         private const string UnityNotSetupCorrectly = "The Unity section was not set up in the web config correctly.";
 
+        private static readonly object ContainerLock = new object();
+
         private static IUnityContainer container;
 
+        /// <summary>
+        /// Readers wait while the first read configures the container; a failed setup is tried
+        /// again on the next read.
+        /// </summary>
         public static IUnityContainer Container
         {
             get
             {
-                if (container == null)
+                lock (ContainerLock)
                 {
-                    container = new UnityContainer();
-                    // The field must be set before this call, because SetupFromConfigFile
-                    // configures the static field rather than a returned instance.
-                    SetupFromConfigFile(SectionName, ContainerName);
+                    if (container == null)
+                    {
+                        container = new UnityContainer();
+                        try
+                        {
+                            // The field must be set before this call, because SetupFromConfigFile
+                            // configures the shared container rather than a returned instance.
+                            SetupFromConfigFile(SectionName, ContainerName);
+                        }
+                        catch
+                        {
+                            container = null;
+                            throw;
+                        }
+                    }
+                    return container;
                 }
-                return container;
             }
         }
 
@@ -44,7 +61,7 @@ namespace CaldeLor.Core.Utility.DependencyInjection
                 // raising an error.
                 if (section != null)
                 {
-                    section.Configure(container, containerName);
+                    section.Configure(Container, containerName);
                 }
             }
             catch (FileLoadException e)

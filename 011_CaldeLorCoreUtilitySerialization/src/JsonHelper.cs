@@ -41,7 +41,8 @@ namespace CaldeLor.Core.Utility.Serialization
         /// <returns>A serialized Json string.</returns>
         public static string Serialize<T>(T obj)
         {
-            var jsonSerializer = new DataContractJsonSerializer(obj.GetType(), KnownTypes);
+            // A null object has no runtime type; it is written as the JSON literal null.
+            var jsonSerializer = new DataContractJsonSerializer(obj == null ? typeof(T) : obj.GetType(), KnownTypes);
             string json;
 
             using (var memoryStream = new MemoryStream())

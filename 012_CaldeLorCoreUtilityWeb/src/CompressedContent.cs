@@ -127,7 +127,8 @@ namespace CaldeLor.Core.Utility.Web
                         compressedStream.Dispose();
                     }
 
-                    return;
+                    // A failed copy fails the serialization with its own exception.
+                    tsk.GetAwaiter().GetResult();
                 });
         }
     }

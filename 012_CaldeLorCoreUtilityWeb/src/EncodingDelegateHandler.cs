@@ -28,7 +28,8 @@ namespace CaldeLor.Core.Utility.Web
                 .ContinueWith<HttpResponseMessage>(
                 responseToCompleteTask =>
                 {
-                    HttpResponseMessage response = responseToCompleteTask.Result;
+                    // A failed inner task rethrows here, so the caller sees its own exception.
+                    HttpResponseMessage response = responseToCompleteTask.GetAwaiter().GetResult();
                     // Compression is applied only when there is a body and the request listed at
                     // least one Accept-Encoding value. CompressedContent decides whether any of
                     // those values is supported.
@@ -39,7 +40,7 @@ namespace CaldeLor.Core.Utility.Web
                     }
 
                     return response;
-                }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                }, TaskContinuationOptions.NotOnCanceled);
         }
     }
 }

@@ -27,6 +27,22 @@ namespace CaldeLor.Core.Utility.Web
         }
 
         /// <summary>
+        /// Called when action is executed; an action that threw has no result to execute, so its
+        /// unit of work ends here.
+        /// </summary>
+        /// <param name="filterContext">The filter context.</param>
+        public override void OnActionExecuted(ActionExecutedContext filterContext)
+        {
+            base.OnActionExecuted(filterContext);
+            if (filterContext.Exception != null && !filterContext.ExceptionHandled)
+            {
+                IUnityContainer container = DependencyInjectionContainerFactory.GetContainer();
+                var persistence = container.Resolve<IRepository>();
+                persistence.EndUnitOfWork();
+            }
+        }
+
+        /// <summary>
         /// Called when action result is executed.
         /// </summary>
         /// <param name="filterContext">The filter context.</param>
@@ -37,8 +53,7 @@ namespace CaldeLor.Core.Utility.Web
             base.OnResultExecuted(filterContext);
             IUnityContainer container = DependencyInjectionContainerFactory.GetContainer();
             var persistence = container.Resolve<IRepository>();
-            // If the action or result throws, whether this still runs depends on MVC filter
-            // behaviour, not on this class.
+            // MVC runs this after a result that threw as well.
             persistence.EndUnitOfWork();
         }
     }

@@ -24,8 +24,8 @@ namespace CaldeLor.Core.Persistence.NHibernatePersistence
     internal class NHibernateHelper : IDisposable
     {
         /// <summary>
-        /// Shared across instances and used as the lock object in InitializeHighLowValues, so
-        /// concurrent initializations are serialized.
+        /// Shared across instances and used as the lock object in the constructor and in
+        /// InitializeHighLowValues, so concurrent initializations are serialized.
         /// </summary>
         private static readonly CaldeLorHighLowValues HighLowValues = new CaldeLorHighLowValues();
 
@@ -41,20 +41,24 @@ namespace CaldeLor.Core.Persistence.NHibernatePersistence
 
         internal NHibernateHelper(IRepositoryConfiguration repositoryConfiguration)
         {
-            NHibernateHelper.repositoryConfiguration = repositoryConfiguration;
-            // Semicolon-separated list; each entry names one type whose whole assembly is scanned
-            // for mappings. An empty property yields one empty name, which then fails type lookup.
-            mappingTypeNames = repositoryConfiguration.Properties["MappingTypeNames"].Split(';');
-
-            // Only the first helper builds the factory; later instances reuse it but still
-            // overwrite the static configuration and type names above.
-            if (sessionFactory == null)
+            // Helpers constructed at the same time take turns, so only one of them builds the factory.
+            lock (HighLowValues)
             {
-                // Ensure the HighLow values have been retrieved and initialized before the configuration and session factory creations.
-                InitializeHighLowValues(false);
-                // Order matters: the configuration must exist before the factory is built from it.
-                BuildConfiguration();
-                BuildSessionFactory();
+                NHibernateHelper.repositoryConfiguration = repositoryConfiguration;
+                // Semicolon-separated list; each entry names one type whose whole assembly is scanned
+                // for mappings. An empty property yields one empty name, which then fails type lookup.
+                mappingTypeNames = repositoryConfiguration.Properties["MappingTypeNames"].Split(';');
+
+                // Only the first helper builds the factory; later instances reuse it but still
+                // overwrite the static configuration and type names above.
+                if (sessionFactory == null)
+                {
+                    // Ensure the HighLow values have been retrieved and initialized before the configuration and session factory creations.
+                    InitializeHighLowValues(false);
+                    // Order matters: the configuration must exist before the factory is built from it.
+                    BuildConfiguration();
+                    BuildSessionFactory();
+                }
             }
 
             // Distinguishes helper instances; the shared factory has no identity of its own.
@@ -176,6 +180,18 @@ namespace CaldeLor.Core.Persistence.NHibernatePersistence
 
         internal void BeginUnitOfWork()
         {
+            // A unit begun while a session is bound in this context joins that session and its
+            // transaction instead of replacing it; the next EndUnitOfWork commits and closes it.
+            if (CurrentSessionContext.HasBind(sessionFactory))
+            {
+                lock (helperLock)
+                {
+                    UnitOfWorkCount++;
+                }
+
+                return;
+            }
+
             // The session is opened and its transaction started before the count changes, so a
             // failure here leaves the count untouched.
             var session = sessionFactory.OpenSession();
@@ -186,8 +202,6 @@ namespace CaldeLor.Core.Persistence.NHibernatePersistence
                 UnitOfWorkCount++;
             }
 
-            // Binding replaces whatever session was bound before in the current context;
-            // EndUnitOfWork only sees the most recent one.
             CurrentSessionContext.Bind(session);
         }
 

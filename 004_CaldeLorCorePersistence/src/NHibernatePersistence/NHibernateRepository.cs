@@ -282,9 +282,12 @@ namespace CaldeLor.Core.Persistence.NHibernatePersistence
         public void Dispose()
         {
             // Disposing closes the shared session factory, so other live repositories stop working
-            // until a new one is constructed.
-            helper.Dispose();
-            helper = null;
+            // until a new one is constructed; once it is gone, a further Dispose has nothing to do.
+            if (helper != null)
+            {
+                helper.Dispose();
+                helper = null;
+            }
         }
 
         #endregion

@@ -113,6 +113,9 @@ namespace CaldeLor.Core.Mapping.DTO.Model {
                 // Deep mode calls each layer's own Validate(true), so this reaches down to dots
                 // and geographies.
                 foreach (KeyValuePair<string, LayerDTO> pair in map.Layers) {
+                    if (pair.Value == null) {
+                        throw new ArgumentException("Layer cannot not be null", "map");
+                    }
                     pair.Value.Validate(true);
                 }
             } else {

@@ -26,6 +26,11 @@ namespace CaldeLor.Core.Mapping.Utility.Spatial
         private const double EarthRadiusTimesRadiansPerDegreeRatio = EarthRadius * RadiansPerDegreeRatio;
 
         /// <summary>
+        /// The latitude whose row is the map's top edge, making the map square.
+        /// </summary>
+        private const double MaxLatitude = 85.05112878;
+
+        /// <summary>
         /// Width in pixels of one map tile, so the whole world is 256 pixels wide at zoom 0.
         /// </summary>
         private const int PixelsPerTile = 256;
@@ -37,8 +42,7 @@ namespace CaldeLor.Core.Mapping.Utility.Spatial
         private const double RadiansPerDegreeRatio = RadiansInHalfCircle / DegreesInHalfCircle;
 
         /// <summary>
-        /// Caches pixels per metre for each zoom level. Two threads adding the same level at the
-        /// same time could make Add throw.
+        /// Caches pixels per metre for each zoom level; every use holds its lock.
         /// </summary>
         private static readonly Dictionary<int, double> ArcInverses = new Dictionary<int, double>();
         
@@ -52,9 +56,9 @@ namespace CaldeLor.Core.Mapping.Utility.Spatial
                 throw new ArgumentException("Parameter must be between -90.0 and 90.0", "latitude");
             }
             double arc = ArcInverse(zoomLevel);
-            // This is the sine of the latitude, not an angle in radians; at exactly +/-90 the log
-            // is infinite.
-            double latitudeInRadians = Math.Sin(latitude * RadiansPerDegreeRatio);
+            // This is the sine of the latitude, not an angle in radians. The projection ends at
+            // +/-MaxLatitude (the top and bottom rows); nearer the poles the log would grow to infinity.
+            double latitudeInRadians = Math.Sin(Math.Max(-MaxLatitude, Math.Min(MaxLatitude, latitude)) * RadiansPerDegreeRatio);
             double y = EarthHalfRadius * Math.Log((1 + latitudeInRadians) / (1 - latitudeInRadians));
             return (int)Math.Round((EarthHalfCircumference - y) * arc, MidpointRounding.AwayFromZero);
         }
@@ -84,13 +88,16 @@ namespace CaldeLor.Core.Mapping.Utility.Spatial
             {
                 throw new ArgumentException("Parameter cannot be less than 0", "zoomLevel");
             }
-            if (!ArcInverses.ContainsKey(zoomLevel))
+            lock (ArcInverses)
             {
-                // The shift overflows an int at zoom 31 and above.
-                double arcInverse = (1 << zoomLevel) * PixelsPerTileDividedByEarthCircumference;
-                ArcInverses.Add(zoomLevel, arcInverse);
+                if (!ArcInverses.ContainsKey(zoomLevel))
+                {
+                    // The shift overflows an int at zoom 31 and above.
+                    double arcInverse = (1 << zoomLevel) * PixelsPerTileDividedByEarthCircumference;
+                    ArcInverses.Add(zoomLevel, arcInverse);
+                }
+                return ArcInverses[zoomLevel];
             }
-            return ArcInverses[zoomLevel];
         }
 
     }
