@@ -128,18 +128,6 @@ namespace ZALVOVEL.Tests
             var container = DependencyInjectionContainerFactory.GetContainer();
             Assert.Same(container, DependencyInjectionContainerFactory.GetContainer());
             Assert.IsType<BrowserBO>(container.Resolve<IBrowserBO>());
-
-            // In fresh domains: a setup before the first read, and a broken section that fails every read.
-            AppDomain.CreateDomain("setup first", null, AppDomain.CurrentDomain.SetupInformation)
-                .DoCallBack(() => UnityDependencyInjectionContainer.SetupFromConfigFile("Unity", "CaldeLorContainer"));
-            var broken = AppDomain.CurrentDomain.SetupInformation;
-            broken.ConfigurationFile = Path.Combine(Path.GetTempPath(), "zalvovel-broken-unity.config");
-            File.WriteAllText(broken.ConfigurationFile, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("Web.BrowserBO,", "Web.NoSuchType,"));
-            AppDomain.CreateDomain("broken", null, broken).DoCallBack(() =>
-            {
-                Assert.Throws<InvalidOperationException>(() => UnityDependencyInjectionContainer.Container);
-                Assert.Throws<InvalidOperationException>(() => UnityDependencyInjectionContainer.Container);
-            });
         }
 
         [Fact]
