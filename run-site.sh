@@ -8,7 +8,7 @@ port=${SITE_PORT:-18080}
 run=$(mktemp -d)
 dotnet stubs/SqlServerStandIn/bin/Debug/net10.0/SqlServerStandIn.dll 14330 > "$run/standin.log" 2>&1 &
 pids=$!
-MONO_IOMAP=all fastcgi-mono-server4 "/applications=/:$PWD/003_ZALVOVELWebControllers/" /socket=tcp:127.0.0.1:19001 > "$run/fastcgi.log" 2>&1 &
+MONO_IOMAP=all fastcgi-mono-server4 "/applications=/:$PWD/ZALVOVEL.Web/" /socket=tcp:127.0.0.1:19001 > "$run/fastcgi.log" 2>&1 &
 pids="$pids $!"
 cat > "$run/nginx.conf" <<CONF
 daemon off;
@@ -22,7 +22,7 @@ http {
     client_max_body_size 10m;
     server {
         listen 127.0.0.1:$port;
-        root $PWD/003_ZALVOVELWebControllers;
+        root $PWD/ZALVOVEL.Web;
         location / {
             fastcgi_pass 127.0.0.1:19001;
             include /etc/nginx/fastcgi_params;

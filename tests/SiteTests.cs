@@ -205,7 +205,7 @@ namespace ZALVOVEL.Tests
             HttpResponseMessage response = browser.Send(HttpMethod.Post, "/Admin/UploadBrandImages", form);
             Assert.Contains("<p id=\"saved\">2 files saved.</p>", response.Content.ReadAsStringAsync().Result);
 
-            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../003_ZALVOVELWebControllers/Content/themes/apps/ZALVOVEL/images/brand_logos");
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../ZALVOVEL.Web/Content/themes/apps/ZALVOVEL/images/brand_logos");
             string[] saved = Directory.GetFiles(folder, name + "*").Select(Path.GetFileName).OrderBy(f => f).ToArray();
             Assert.Equal(new[] { name + "-1.png", name + "-2.PNG" }, saved);
             foreach (string file in saved) File.Delete(Path.Combine(folder, file));
