@@ -2,17 +2,11 @@
  * Reads the client and application theme names from the appSettings section of the site's root
  * web.config and keeps them in static fields, so later calls skip the configuration read. A
  * missing key or unreadable configuration surfaces as an InvalidOperationException that carries
- * the original error as its inner exception. The remaining classes are plain property bags for
- * page tabs, report headers and export options; they hold whatever is assigned and do no checking
- * of their own.
+ * the original error as its inner exception.
  */
 using System;
 using System.Configuration;
-using System.Collections.Generic;
-using System.Web;
 using System.Web.Configuration;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 
 namespace CaldeLor.Core.Web.UI.Framework.Models
 {
@@ -108,141 +102,5 @@ namespace CaldeLor.Core.Web.UI.Framework.Models
 
         #endregion
 
-    }
-
-    /// <summary>
-    /// Class to reflect a Tab html element.
-    /// It should be used to populate the UiTabList.
-    /// UiTabList should then be passed to the tabs.cshtml Url.Action()
-    /// </summary>
-    public class UiTab
-    {
-        /// <summary>
-        /// Every UiTab property simply stores and returns its value; nulls and empty strings are
-        /// accepted, so a view that renders these must tolerate them.
-        /// </summary>
-        private string _text;
-        public string Text
-        {
-            get { return _text; }
-            set { _text = value; }
-        }
-
-        private string _id;
-        public string Id
-        {
-            get { return _id; }
-            set { _id = value; }
-        }
-
-        private bool _hasBackgroundContainer;
-        public bool HasBackgroundContainer
-        {
-            get { return _hasBackgroundContainer; }
-            set { _hasBackgroundContainer = value; }
-        }
-
-        private string _cshtmlPartialPath;
-        public string CshtmlPartialPath
-        {
-            get { return _cshtmlPartialPath; }
-            set { _cshtmlPartialPath = value; }
-        }
-
-        /// <summary>
-        /// Typed as object, so any model can ride along with the partial path, and the consumer
-        /// must cast it back to the type it expects.
-        /// </summary>
-        private object _model;
-        public object Model
-        {
-            get { return _model; }
-            set { _model = value; }
-        }
-    }
-
-    /// <summary>
-    /// Class to reflect a Report Header html element.
-    /// It should be used to populate the UiReportheader Model.
-    /// UiReportHeader should then be passed to the reportHeader.cshtml partial Url.Action()
-    /// </summary>
-    public class UiReportHeader
-    {
-        private string _title;
-        public string Title
-        {
-            get { return _title; }
-            set { _title = value; }
-        }
-
-        /// <summary>
-        /// This flag is independent of HelpLinkHref and HelpLinkTitle; setting it does not require
-        /// or check that those are filled.
-        /// </summary>
-        private bool _hasHelpLink;
-        public bool HasHelpLink
-        {
-            get { return _hasHelpLink; }
-            set { _hasHelpLink = value; }
-        }
-
-        private string _helpLinkHref;
-        public string HelpLinkHref
-        {
-            get { return _helpLinkHref; }
-            set { _helpLinkHref = value; }
-        }
-
-        private string _helpLinkTitle;
-        public string HelpLinkTitle
-        {
-            get { return _helpLinkTitle; }
-            set { _helpLinkTitle = value; }
-        }
-
-        /// <summary>
-        /// The list starts as null rather than empty, so code must assign a list before adding
-        /// options or checking its count.
-        /// </summary>
-        private List<UiReportHeaderExportOption> _exportOptions;
-        public List<UiReportHeaderExportOption> ExportOptions
-        {
-            get { return _exportOptions; }
-            set { _exportOptions = value; }
-        }
-    }
-
-    /// <summary>
-    /// Class to reflect an Export html element within a Report Header
-    /// It should be used to populate the UiReportHeaderExportOption model.
-    /// UiReportHeader should then be passed to the reportHeader.cshtml partial Url.Action()
-    ///    as this is reflected in an html array of elements in the report Header element
-    /// </summary>
-    public class UiReportHeaderExportOption
-    {
-        /// <summary>
-        /// Type, Action and Text are free strings with no validation, so any value set here is kept
-        /// exactly as given.
-        /// </summary>
-        private string _type;
-        public string Type
-        {
-            get { return _type; }
-            set { _type = value; }
-        }
-
-        private string _action;
-        public string Action
-        {
-            get { return _action; }
-            set { _action = value; }
-        }
-
-        private string _text;
-        public string Text
-        {
-            get { return _text; }
-            set { _text = value; }
-        }
     }
 }
