@@ -13,7 +13,7 @@ namespace CaldeLor.Core.Mapping.DTO.Model
     {
         #region Fields
         private const double DegreesInHalfCircle = 180;
-        private const double DegreesPerRadianRatio = 180/Math.PI;
+        private const double DegreesPerRadianRatio = DegreesInHalfCircle / RadiansInHalfCircle;
         /// <summary>
         /// The radius used matches the unit of OuterRadius, so that OuterRadius divided by it is an
         /// angular distance in radians.

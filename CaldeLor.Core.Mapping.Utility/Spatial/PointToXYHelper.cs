@@ -69,7 +69,7 @@ namespace CaldeLor.Core.Mapping.Utility.Spatial
         /// </summary>
         public static int LongitudeToXForArc(double longitude, int zoomLevel)
         {
-            if (longitude < -180 || longitude > 180)
+            if (longitude < -DegreesInHalfCircle || longitude > DegreesInHalfCircle)
             {
                 throw new ArgumentException("Parameter must be between -180.0 and 180.0", "longitude");
             }
