@@ -124,12 +124,12 @@ namespace ZALVOVEL.DAL
             return DAO.ExecCmdScalar("Select dbo.IsGeogIdDealerReportLevel(" + geographyId + ")").ToString().Equals("1");
         }
 
-        private DataTable BrandLogoData(string langCD, string competitorBrandList, int geoAreadId, string dlr_outlt_typ_ids, string clndr_yr_qtr_nm)
+        private DataTable BrandLogoData(string langCD, string competitorBrandList, int geoAreaId, string dlr_outlt_typ_ids, string clndr_yr_qtr_nm)
         {
             return DAO.ExecStoredProcTable("dbo.[Get_BrandLogos]"
                 , new { ParameterName = "lang_cd", Value = langCD }
                  , new { ParameterName = "competitorBrandList", Value = competitorBrandList }
-                 , new { ParameterName = "geo_area_id", Value = geoAreadId }
+                 , new { ParameterName = "geo_area_id", Value = geoAreaId }
                  , new { ParameterName = "dlr_outlt_typ_ids", Value = dlr_outlt_typ_ids }
                  , new { ParameterName = "clndr_yr_qtr_nm", Value = clndr_yr_qtr_nm });
         }

@@ -57,7 +57,7 @@ namespace ZALVOVEL.Models
         public string CertServerSubject { get; set; }
         public string CertSubject { get; set; }
         public int ContentLength { get; set; }
-        public string ConenctType { get; set; }
+        public string ContentType { get; set; }
         public string GatewayInterface  { get; set; }
         public string Https { get; set; }
         public int HttpsKeySize { get; set; }
