@@ -36,8 +36,7 @@ namespace CaldeLor.Core.Utility.Serialization
         /// <returns>A bool indicating if the type is registered with the model.</returns>
         public static bool IsRegistered(System.Type type)
         {
-            var x = RuntimeTypeModel.GetTypes();
-            return x.Cast<ProtoBuf.Meta.MetaType>().Any(metaType => (System.Type)metaType.Type == type);
+            return RuntimeTypeModel.GetTypes().Cast<ProtoBuf.Meta.MetaType>().Any(metaType => metaType.Type == type);
         }
 
         /// <summary>
@@ -88,7 +87,7 @@ namespace CaldeLor.Core.Utility.Serialization
                 {
                     memoryStream.Write(array, 0, array.Length);
                     memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
-                    obj = (T)(object)RuntimeTypeModel.Deserialize(memoryStream, obj, obj.GetType());
+                    obj = (T)RuntimeTypeModel.Deserialize(memoryStream, obj, obj.GetType());
                 }
             }
 
@@ -106,7 +105,7 @@ namespace CaldeLor.Core.Utility.Serialization
             else
             {
                 obj = Activator.CreateInstance<T>();
-                obj = (T)(object)RuntimeTypeModel.Deserialize(stream, obj, obj.GetType());
+                obj = (T)RuntimeTypeModel.Deserialize(stream, obj, obj.GetType());
             }
 
             return obj;

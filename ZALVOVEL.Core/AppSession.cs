@@ -75,14 +75,14 @@ namespace ZALVOVEL.Core
             {
                 foreach (string key in request.Headers.Keys)
                 {
-                    AppHelper.SetProperty(requestInfo, AppHelper.KeyNameConverter(key), request.Headers[key].ToString());
+                    AppHelper.SetProperty(requestInfo, AppHelper.KeyNameConverter(key), request.Headers[key]);
                 }
             }
             NullRequestInfo defaults = new NullRequestInfo();
 
             foreach (var pi in defaults.GetProperties())
             {
-                dynamic pVal = requestInfo.GetType().GetProperty(pi.Name).GetValue(requestInfo, null);
+                object pVal = requestInfo.GetType().GetProperty(pi.Name).GetValue(requestInfo, null);
                 if (pVal == null || String.IsNullOrEmpty(pVal.ToString()))
                 {
                     AppHelper.SetProperty(requestInfo, pi.Name, (string)defaults.GetPropertyValue(pi.Name));
@@ -100,7 +100,7 @@ namespace ZALVOVEL.Core
             //Get Parameters
             SqlParameter[] sqlParameterArrays = new[] {
 			new SqlParameter("@lang_cd", RequestHeaders.UserProfileLanguage),
-			new SqlParameter("@Ldap_user_id", RequestHeaders.UserProfileUID ?? (string)null)
+			new SqlParameter("@Ldap_user_id", RequestHeaders.UserProfileUID)
 			};
 
             DataRow criteriaDefaultRow  = sqlObj.ExecStoredProcTable("dbo.SetCriteriaDefaultValues", sqlParameterArrays).Rows[0]; 

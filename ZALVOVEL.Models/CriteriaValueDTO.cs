@@ -20,7 +20,7 @@ namespace ZALVOVEL.Models
             Id = id;
             // A parentId of int.MinValue leaves ParentId null, so that value is read as "no
             // parent"; any other value, null included, is copied as given.
-            if (parentId != int.MinValue || parentId is null)
+            if (parentId != int.MinValue)
                 ParentId = parentId;
             DisplayText = displayText;
             // ChildCount is set apart from Children, which this constructor leaves null.

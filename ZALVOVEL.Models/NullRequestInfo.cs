@@ -35,10 +35,8 @@ namespace ZALVOVEL.Models
         {
             get 
             {
-                // Indexing AppSettings gives null for a missing key, and the next line keeps that
-                // as null instead of calling ToString on it.
-                object ol = WebConfigurationManager.AppSettings["NullCulture"];
-                string l = ol == null ? null : ol.ToString();
+                // Indexing AppSettings gives null for a missing key.
+                string l = WebConfigurationManager.AppSettings["NullCulture"];
                 // A missing or empty setting falls back to the thread culture, for example "en-US"
                 // on a thread running that culture; a setting that is present is returned
                 // unchecked.

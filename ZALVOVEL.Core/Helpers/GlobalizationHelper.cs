@@ -62,7 +62,6 @@ namespace ZALVOVEL.Core.Helpers
 
         public static string GetCustomDateFormat()
         {
-            string currentCulture = GetCurrentCulture().ToLower();
             CultureInfo currentCultureInfo = new CultureInfo(GetCurrentCulture());
             string strShortDatePattern = currentCultureInfo.DateTimeFormat.ShortDatePattern;
             //For yyyy/M/d and M/d/yyyy patterns use two-digit month and day

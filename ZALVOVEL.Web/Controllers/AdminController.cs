@@ -41,7 +41,7 @@ namespace ZALVOVEL.Web.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 bool isImage = Request.Files[i].FileName.ToLower().EndsWith(".png");
-                if (isImage == true && AdminController.SaveUploadedFile(Request.Files[i], "~/Content/themes/apps/ZALVOVEL/images/brand_logos"))
+                if (isImage && SaveUploadedFile(Request.Files[i], "~/Content/themes/apps/ZALVOVEL/images/brand_logos"))
                 {
                     filesSuccess++;
                 }
@@ -59,11 +59,9 @@ namespace ZALVOVEL.Web.Controllers
             // if the uploaded file has a content size, we know the file is not empty
             if (fileBase.ContentLength > 0)
             {
-                string extension = Path.GetExtension(fileBase.FileName).ToLower();
                 if (fileBase.ContentType.Contains("image"))
                 {
-                    var fileName = "";
-                    fileName = Path.GetFileName(fileBase.FileName);
+                    var fileName = Path.GetFileName(fileBase.FileName);
                     var path = Path.Combine(saveLocation + "\\" + fileName);
                     fileBase.SaveAs(path);
                     return true;
@@ -84,7 +82,7 @@ namespace ZALVOVEL.Web.Controllers
             // AdminDefaultDateRange is expected as "start,end"; with no comma, pos is -1 and
             // Substring throws.
             var pos = defaultRange.IndexOf(',');
-            startDate = DateTime.Parse(defaultRange.Substring(0, (pos))).ToString(format, GlobalizationHelper.GetCurrentCultureInfo());
+            startDate = DateTime.Parse(defaultRange.Substring(0, pos)).ToString(format, GlobalizationHelper.GetCurrentCultureInfo());
             endDate = DateTime.Parse(defaultRange.Substring(pos + 1)).ToString(format, GlobalizationHelper.GetCurrentCultureInfo());
             ViewBag.dateDisplay = startDate + " - " + endDate;
             ViewBag.geoPath = _clickRepo.GetGeoSelected(searchCriteria.AdminGeographyId, lang_cd);

@@ -200,7 +200,7 @@ namespace ZALVOVEL.Web.Controllers
                 searchCriteria.GeographyId,
                 searchCriteria.TimePeriodName,
                 // we don't have a 'yearlyEnum', so we do a string comparison at each call.
-                searchCriteria.TimePeriodType.ToLower()=="yearly"? true:false,
+                searchCriteria.TimePeriodType.ToLower() == "yearly",
                 searchCriteria.CompetitorBrandIds,
                 searchCriteria.DealerTypeIds,
                 lang_cd,

@@ -42,7 +42,7 @@ namespace ZALVOVEL.Web.Controllers
             {
                 searchCriteria.GeographyId,
                 searchCriteria.TimePeriodName,
-                searchCriteria.TimePeriodType.ToLower(GlobalizationHelper.GetCurrentCultureInfo())=="yearly"? true:false,
+                searchCriteria.TimePeriodType.ToLower(GlobalizationHelper.GetCurrentCultureInfo()) == "yearly",
                 searchCriteria.CompetitorBrandIds,
                 searchCriteria.DealerTypeIds,
                 cStr
@@ -86,12 +86,11 @@ namespace ZALVOVEL.Web.Controllers
         
         public ActionResult GetExhibitHeaderData()
         {
-            var exhibitName = string.Empty;
             SqlDAO oSqlDAO = new SqlDAO();
             DataTable exhibitDataTable = oSqlDAO.ExecStoredProcTable("GetExhibitNameFromUrl", 
-                new SqlParameter("@url", Request.Url.AbsolutePath), new SqlParameter("@lang_cd", ZALVOVEL.Core.Helpers.GlobalizationHelper.GetCurrentCulture()));
+                new SqlParameter("@url", Request.Url.AbsolutePath), new SqlParameter("@lang_cd", GlobalizationHelper.GetCurrentCulture()));
             // Expects at least one row for the current URL; an empty result throws.
-            exhibitName = exhibitDataTable.Rows[0]["exhibitName"].ToString();
+            var exhibitName = exhibitDataTable.Rows[0]["exhibitName"].ToString();
             return PartialView("Partial/ExhibitHeader", exhibitName);              
         }
 
