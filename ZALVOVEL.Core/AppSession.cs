@@ -127,10 +127,10 @@ namespace ZALVOVEL.Core
             GeographyCrumbs.Trail.Clear();
             foreach (DataRow dr in dt.Rows)
             {
-                GeographyNode geoMap = new GeographyNode();
-                geoMap.AreaId = int.Parse(dr[0].ToString());
-                geoMap.AreaName = dr[1].ToString();
-                GeographyCrumbs.AddNode(geoMap);
+                GeographyNode geoNode = new GeographyNode();
+                geoNode.AreaId = int.Parse(dr[0].ToString());
+                geoNode.AreaName = dr[1].ToString();
+                GeographyCrumbs.AddNode(geoNode);
             }                  
         }
 

@@ -56,10 +56,10 @@ namespace CaldeLor.Core.Mapping.Utility.Spatial
                 throw new ArgumentException("Parameter must be between -90.0 and 90.0", "latitude");
             }
             double arc = ArcInverse(zoomLevel);
-            // This is the sine of the latitude, not an angle in radians. The projection ends at
-            // +/-MaxLatitude (the top and bottom rows); nearer the poles the log would grow to infinity.
-            double latitudeInRadians = Math.Sin(Math.Max(-MaxLatitude, Math.Min(MaxLatitude, latitude)) * RadiansPerDegreeRatio);
-            double y = EarthHalfRadius * Math.Log((1 + latitudeInRadians) / (1 - latitudeInRadians));
+            // The projection ends at +/-MaxLatitude (the top and bottom rows); nearer the poles the
+            // log would grow to infinity.
+            double sinLatitude = Math.Sin(Math.Max(-MaxLatitude, Math.Min(MaxLatitude, latitude)) * RadiansPerDegreeRatio);
+            double y = EarthHalfRadius * Math.Log((1 + sinLatitude) / (1 - sinLatitude));
             return (int)Math.Round((EarthHalfCircumference - y) * arc, MidpointRounding.AwayFromZero);
         }
         

@@ -24,17 +24,17 @@ namespace ZALVOVEL.Core.Helpers
             }
         }
 
-		public static MemoryStream ExportStream(System.Data.DataTable inStream)
+		public static MemoryStream ExportStream(System.Data.DataTable dataTable)
         {
             MemoryStream memStream = new MemoryStream(); 
 			StreamWriter csvStream = new StreamWriter(memStream, System.Text.Encoding.UTF8);
 
 			int count = 1;
-			int columnCount = inStream.Columns.Count;
+			int columnCount = dataTable.Columns.Count;
             
-			foreach (DataRow row in inStream.Rows) 
+			foreach (DataRow row in dataTable.Rows) 
 			{ 
-                foreach (DataColumn column in inStream.Columns) 
+                foreach (DataColumn column in dataTable.Columns) 
                 {
 				// Need to surround strings columns with double quote inorder to support delimiting char in the data  
 					string cellValue = row[column].ToString().Replace("\"", "\"\"");
